@@ -1,0 +1,105 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+namespace HeadBanger
+{
+    /// <summary>
+    /// Each value selects a button texture in LoadContent.
+    /// </summary>
+    public enum MarkerType
+    {
+        A,
+        B,
+        X,
+        Y,
+    }
+    public class Marker : Drawable
+    {
+        private enum Animation
+        {
+            None,
+            Pulse
+        }
+
+        /// <summary>
+        /// Markers move left by Velocity.X pixels per real millisecond, so speed does not depend on
+        /// frame rate.
+        /// </summary>
+        public Vector2 Velocity;
+        public bool IsDeleted;
+
+        Texture2D _texture;
+        Animation _animation;
+        MarkerType _type;
+        /// <summary>
+        /// Holds the time the pulse began in seconds, not a scale factor.
+        /// </summary>
+        private double scale;
+
+        public Marker(MarkerType type, Vector2 position, Vector2 velocity)
+            : base(position)
+        {
+            Velocity = velocity;
+            _type = type;
+            LoadContent();
+        }
+
+        public override void LoadContent()
+        {
+            base.LoadContent();
+
+            switch (_type)
+            {
+                case MarkerType.A:
+                    _texture = HeadBangerGame.ContentManager.Load<Texture2D>("Content/Images/Gamepad/button_a");
+                    break;
+                case MarkerType.B:
+                    _texture = HeadBangerGame.ContentManager.Load<Texture2D>("Content/Images/Gamepad/button_b");
+                    break;
+                case MarkerType.X:
+                    _texture = HeadBangerGame.ContentManager.Load<Texture2D>("Content/Images/Gamepad/button_x");
+                    break;
+                case MarkerType.Y:
+                    _texture = HeadBangerGame.ContentManager.Load<Texture2D>("Content/Images/Gamepad/button_y");
+                    break;
+            }
+
+
+        }
+
+        public override void Update(GameTime gameTime)
+        {
+            Position.X -= Velocity.X * (float) gameTime.ElapsedRealTime.TotalMilliseconds;
+            // A pulse lasts 0.1 seconds of real time before drawing goes back to normal.
+            if (gameTime.TotalRealTime.TotalSeconds - scale > 0.1f && _animation == Animation.Pulse)
+            {
+                _animation = Animation.None;
+            }
+        }
+
+        public override void Draw(GameTime gameTime)
+        {
+            switch (_animation)
+            {
+                case Animation.None:
+
+                    HeadBangerGame.SpriteBatch.Draw(_texture, Vector2.Add(new Vector2(Position.X, Position.Y), new Vector2(0, 0)), Color.White);
+                    break;
+                case Animation.Pulse:
+                    // Drawn about its centre, shrinking from 1x toward 0.9x while the pulse lasts,
+                    // e.g. 0.05 s in gives 0.95x.
+                    HeadBangerGame.SpriteBatch.Draw(_texture, Vector2.Add(new Vector2(Position.X, Position.Y), new Vector2(_texture.Width/2, _texture.Height/2)), null, Color.White, 0f, new Vector2(_texture.Width / 2, _texture.Height / 2), (1f - (float)(gameTime.TotalRealTime.TotalSeconds - scale)), SpriteEffects.None, 0f);
+    
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Starts a pulse timed from this frame's real time.
+        /// </summary>
+        public void Pulse(GameTime gameTime)
+        {
+            _animation = Animation.Pulse;
+            scale = gameTime.TotalRealTime.TotalSeconds;
+        }
+    }
+}
