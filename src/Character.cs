@@ -77,9 +77,9 @@ namespace HeadBanger
             // Only the idle clip is played looping; other clips play once and then raise
             // AnimationEnded.
             if (_state == CharacterState.Idle)
-                animationPlayer.Update(gameTime.ElapsedRealTime, true, Matrix.CreateTranslation(Position), true);
+                animationPlayer.Update(gameTime.ElapsedGameTime, true, Matrix.CreateTranslation(Position), true);
             else
-                animationPlayer.Update(gameTime.ElapsedRealTime, true, Matrix.CreateTranslation(Position), false);
+                animationPlayer.Update(gameTime.ElapsedGameTime, true, Matrix.CreateTranslation(Position), false);
         }
 
         public override void Draw(GameTime gameTime)

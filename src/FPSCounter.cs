@@ -19,7 +19,7 @@ namespace HeadBanger
         public override void Update(GameTime gameTime)
         {
             frames++;
-            time += gameTime.ElapsedRealTime.TotalMilliseconds;
+            time += gameTime.ElapsedGameTime.TotalMilliseconds;
             // Averages over at least one second: e.g. 61 frames over 1016 ms gives about 60.04
             // FPS, then both counters restart.
             if(time > 1000)
@@ -34,8 +34,8 @@ namespace HeadBanger
         public override void Draw(GameTime gameTime)
         {
             // Opens its own sprite batch, so it must not be drawn inside another Begin/End pair.
-            HeadBangerGame.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend,
-               SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            HeadBangerGame.SpriteBatch.Begin(SpriteSortMode.Immediate,
+               BlendState.AlphaBlend);
             HeadBangerGame.SpriteBatch.DrawString(HeadBangerGame.Font, "FPS: " + fps.ToString("F"), Position2D, Color.Red);
             HeadBangerGame.SpriteBatch.End();
         }

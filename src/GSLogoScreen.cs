@@ -45,7 +45,7 @@ namespace HeadBanger
                 _colorScale = -20;
             }
             if (_colorScale != 0)
-                _colorValue += _colorScale + gameTime.ElapsedRealTime.Milliseconds/10;
+                _colorValue += _colorScale + gameTime.ElapsedGameTime.Milliseconds/10;
             // Reaching black ends the screen; the state change is picked up by the game's next
             // Update.
             if (_colorValue <= 0)
@@ -65,7 +65,7 @@ namespace HeadBanger
 
         public override void Draw(GameTime gameTime)
         {
-            HeadBangerGame.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            HeadBangerGame.SpriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
             HeadBangerGame.SpriteBatch.Draw(_logo, Vector2.Zero,
                                             new Color((byte)_colorValue, (byte)_colorValue, (byte)_colorValue));
             base.Draw(gameTime);

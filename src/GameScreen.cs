@@ -120,7 +120,7 @@ namespace HeadBanger
 
             if (HeadBangerGame.Player.Sequence == null)
             {
-                HeadBangerGame.Player.Sequence = new Sequence("Content\\Sequences\\MetalHead.seq");
+                HeadBangerGame.Player.Sequence = new Sequence("Content\\Sequences\\metalhead.seq");
             }
             
             
@@ -158,7 +158,9 @@ namespace HeadBanger
             Thread thisThread = Thread.CurrentThread;
             // Pins the timer to hardware thread 3 so that it runs next to the game loop rather
             // than on the same thread.
+#if XBOX
             thisThread.SetProcessorAffinity(new int[] { 3 });
+#endif
 
             _index = 0;
             _playIndex = 0;
@@ -333,7 +335,7 @@ namespace HeadBanger
                     _accuracyDisplay.SetDisplayType(AccuracyType.Missed, gameTime);
                     if (HeadBangerGame.Settings.Rumble)
                     {
-                        this.InputHelper.SetVibration(0.75f, 0, 100.0);
+                        InputHelper.SetVibration(0.75f, 0, 100.0);
                     }
                 }
             }
@@ -457,7 +459,7 @@ namespace HeadBanger
                 return;
             }
 
-            _introTime += gameTime.ElapsedRealTime.TotalMilliseconds;
+            _introTime += gameTime.ElapsedGameTime.TotalMilliseconds;
             if (_introTime > 3000)
             {
                 _time = 0;
@@ -502,9 +504,9 @@ namespace HeadBanger
             {
                 // One beat lasts 60 / BPM seconds, which is 0.5 s at 120 BPM. The overshoot is
                 // carried in _bpmTime so that the flips do not drift.
-                if (gameTime.ElapsedRealTime.TotalSeconds + _bpmTime > 1f / (HeadBangerGame.Player.Sequence.BPM / 60f))
+                if (gameTime.ElapsedGameTime.TotalSeconds + _bpmTime > 1f / (HeadBangerGame.Player.Sequence.BPM / 60f))
                 {
-                    _bpmTime += gameTime.ElapsedRealTime.TotalSeconds;
+                    _bpmTime += gameTime.ElapsedGameTime.TotalSeconds;
                     _bpmTime -= 1f / (HeadBangerGame.Player.Sequence.BPM / 60f);
 
                     if (_lightFlag)
@@ -529,7 +531,7 @@ namespace HeadBanger
                 }
                 else
                 {
-                    _bpmTime += gameTime.ElapsedRealTime.TotalSeconds;
+                    _bpmTime += gameTime.ElapsedGameTime.TotalSeconds;
                 }
             }
 
@@ -567,7 +569,7 @@ namespace HeadBanger
 
             // _introTime was reset to 0 when play began and counts the 2100 ms before the stats
             // screen.
-            _introTime += gameTime.ElapsedRealTime.TotalMilliseconds;
+            _introTime += gameTime.ElapsedGameTime.TotalMilliseconds;
             if (_introTime > 2100)
             {
                 HeadBangerGame.NewGameState = GameState.Stats;
@@ -580,15 +582,13 @@ namespace HeadBanger
         /// <param name="gameTime"></param>
         public override void Draw(GameTime gameTime)
         {
-            // These states are set before SpriteBatch.Begin. SaveStateMode.SaveState restores the
-            // device state at End.
-            HeadBangerGame.Graphics.GraphicsDevice.RenderState.CullMode = CullMode.CullCounterClockwiseFace;
-            HeadBangerGame.Graphics.GraphicsDevice.RenderState.AlphaBlendEnable = true;
-            HeadBangerGame.Graphics.GraphicsDevice.RenderState.SourceBlend = Blend.SourceAlpha;
-            HeadBangerGame.Graphics.GraphicsDevice.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
+            // These states are set before SpriteBatch.Begin, which in immediate mode sets its own
+            // states again; nothing restores the device state at End.
+            HeadBangerGame.Graphics.GraphicsDevice.RasterizerState = RasterizerState.CullCounterClockwise;
+            HeadBangerGame.Graphics.GraphicsDevice.BlendState = BlendState.NonPremultiplied;
             HeadBangerGame.Graphics.ApplyChanges();
 
-            HeadBangerGame.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            HeadBangerGame.SpriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
 
             switch (_screenMode)
             {

@@ -54,9 +54,10 @@ namespace HeadBanger
             _graphics = new GraphicsDeviceManager(this);
             _graphics.PreferredBackBufferWidth = ScreenWidth;
             _graphics.PreferredBackBufferHeight = ScreenHeight;
-            _graphics.MinimumVertexShaderProfile = ShaderProfile.VS_2_0;
-            _graphics.MinimumPixelShaderProfile = ShaderProfile.PS_2_0;
+            _graphics.GraphicsProfile = GraphicsProfile.Reach;
             _graphics.PreferMultiSampling = true;
+            // MonoGame asks for 32 samples, which few displays offer; 4 is offered nearly everywhere.
+            _graphics.PreparingDeviceSettings += (s, e) => e.GraphicsDeviceInformation.PresentationParameters.MultiSampleCount = 4;
 
             ContentManager = new ContentManager(Services);
 
@@ -134,7 +135,7 @@ namespace HeadBanger
         {
             if (full)
             {
-                var adapter = _graphics.GraphicsDevice.CreationParameters.Adapter;
+                var adapter = _graphics.GraphicsDevice.Adapter;
                 _graphics.PreferredBackBufferWidth = adapter.CurrentDisplayMode.Width;
                 _graphics.PreferredBackBufferHeight = adapter.CurrentDisplayMode.Height;
             }

@@ -54,7 +54,7 @@ namespace HeadBanger
             // and the time it has left.
             if (_durationLeft > 0)
             {
-                _durationLeft -= gameTime.ElapsedRealTime.TotalMilliseconds;
+                _durationLeft -= gameTime.ElapsedGameTime.TotalMilliseconds;
 
                 if (_durationLeft < 0)
                     SetVibration(0, _vibrationRight, 0.0, _durationRight);
@@ -62,7 +62,7 @@ namespace HeadBanger
 
             if (_durationRight > 0)
             {
-                _durationRight -= gameTime.ElapsedRealTime.TotalMilliseconds;
+                _durationRight -= gameTime.ElapsedGameTime.TotalMilliseconds;
 
                 if (_durationRight < 0)
                     SetVibration(_vibrationLeft, 0, _durationLeft, 0.0);
@@ -91,7 +91,7 @@ namespace HeadBanger
             _keyboardState = Keyboard.GetState();
             // Accumulated real time limits stick directions to one report per PollSpeed (200 ms)
             // while held.
-            _lastPoll += gameTime.ElapsedRealTime.TotalMilliseconds;       
+            _lastPoll += gameTime.ElapsedGameTime.TotalMilliseconds;       
 
             // The D-pad and arrow keys report only on the press. The stick adds repeats while
             // pushed past 0.3.

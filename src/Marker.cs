@@ -50,16 +50,16 @@ namespace HeadBanger
             switch (_type)
             {
                 case MarkerType.A:
-                    _texture = HeadBangerGame.ContentManager.Load<Texture2D>("Content/Images/Gamepad/button_a");
+                    _texture = HeadBangerGame.ContentManager.Load<Texture2D>("Content/Images/Gamepad/Button_A");
                     break;
                 case MarkerType.B:
-                    _texture = HeadBangerGame.ContentManager.Load<Texture2D>("Content/Images/Gamepad/button_b");
+                    _texture = HeadBangerGame.ContentManager.Load<Texture2D>("Content/Images/Gamepad/Button_B");
                     break;
                 case MarkerType.X:
-                    _texture = HeadBangerGame.ContentManager.Load<Texture2D>("Content/Images/Gamepad/button_x");
+                    _texture = HeadBangerGame.ContentManager.Load<Texture2D>("Content/Images/Gamepad/Button_X");
                     break;
                 case MarkerType.Y:
-                    _texture = HeadBangerGame.ContentManager.Load<Texture2D>("Content/Images/Gamepad/button_y");
+                    _texture = HeadBangerGame.ContentManager.Load<Texture2D>("Content/Images/Gamepad/Button_Y");
                     break;
             }
 
@@ -68,9 +68,9 @@ namespace HeadBanger
 
         public override void Update(GameTime gameTime)
         {
-            Position.X -= Velocity.X * (float) gameTime.ElapsedRealTime.TotalMilliseconds;
+            Position.X -= Velocity.X * (float) gameTime.ElapsedGameTime.TotalMilliseconds;
             // A pulse lasts 0.1 seconds of real time before drawing goes back to normal.
-            if (gameTime.TotalRealTime.TotalSeconds - scale > 0.1f && _animation == Animation.Pulse)
+            if (gameTime.TotalGameTime.TotalSeconds - scale > 0.1f && _animation == Animation.Pulse)
             {
                 _animation = Animation.None;
             }
@@ -87,7 +87,7 @@ namespace HeadBanger
                 case Animation.Pulse:
                     // Drawn about its centre, shrinking from 1x toward 0.9x while the pulse lasts,
                     // e.g. 0.05 s in gives 0.95x.
-                    HeadBangerGame.SpriteBatch.Draw(_texture, Vector2.Add(new Vector2(Position.X, Position.Y), new Vector2(_texture.Width/2, _texture.Height/2)), null, Color.White, 0f, new Vector2(_texture.Width / 2, _texture.Height / 2), (1f - (float)(gameTime.TotalRealTime.TotalSeconds - scale)), SpriteEffects.None, 0f);
+                    HeadBangerGame.SpriteBatch.Draw(_texture, Vector2.Add(new Vector2(Position.X, Position.Y), new Vector2(_texture.Width/2, _texture.Height/2)), null, Color.White, 0f, new Vector2(_texture.Width / 2, _texture.Height / 2), (1f - (float)(gameTime.TotalGameTime.TotalSeconds - scale)), SpriteEffects.None, 0f);
     
                     break;
             }
@@ -99,7 +99,7 @@ namespace HeadBanger
         public void Pulse(GameTime gameTime)
         {
             _animation = Animation.Pulse;
-            scale = gameTime.TotalRealTime.TotalSeconds;
+            scale = gameTime.TotalGameTime.TotalSeconds;
         }
     }
 }

@@ -73,7 +73,7 @@ namespace HeadBanger
                 // The fire animation advances one frame every 80 ms; leftover time is carried so
                 // slow frames keep the overall pace, and after the last frame the effect switches
                 // off.
-                _fireTime += gameTime.ElapsedRealTime.TotalMilliseconds;
+                _fireTime += gameTime.ElapsedGameTime.TotalMilliseconds;
                 if (_fireTime > 80)
                 {
                     ++_fireIndex;

@@ -53,8 +53,8 @@ namespace HeadBanger
                 else
                 {
                     // keep moving
-                    float distance = (float)_direction * 1.00f * (float)gameTime.ElapsedRealTime.TotalMilliseconds;
-                    Position2D.X += (float)_direction * 1.00f * (float)gameTime.ElapsedRealTime.TotalMilliseconds;
+                    float distance = (float)_direction * 1.00f * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
+                    Position2D.X += (float)_direction * 1.00f * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
                     // Rotation grows with distance covered; with the factor set to 360 over the
                     // full travel, one trip turns the item exactly one full spin, e.g. 400 px
                     // travel gives 0.9 degrees per pixel.

@@ -96,7 +96,7 @@ namespace HeadBanger
         {
             // Begin and End wrap all drawing here, including the base screen's drawables, so they
             // share one batch.
-            HeadBangerGame.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            HeadBangerGame.SpriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
             HeadBangerGame.SpriteBatch.Draw(_background, Vector2.Zero, Color.White);
             _musicList.Draw(gameTime);
 

@@ -111,7 +111,7 @@ namespace HeadBanger
         }
         public override void Draw(GameTime gameTime)
         {
-            HeadBangerGame.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            HeadBangerGame.SpriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
             HeadBangerGame.SpriteBatch.Draw(_background, Vector2.Zero, Color.White);
 
             base.Draw(gameTime);

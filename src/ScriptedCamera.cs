@@ -39,7 +39,7 @@ namespace HeadBanger
         public void Update(GameTime gameTime)
         {
             // The time builds up in real milliseconds, in the same units as the curve keys.
-            _time += gameTime.ElapsedRealTime.TotalMilliseconds;
+            _time += gameTime.ElapsedGameTime.TotalMilliseconds;
             this.ViewPosition = _cameraCurvePosition.GetPointOnCurve((float)(_time));
             this.LookAt = _cameraCurveLookAt.GetPointOnCurve((float)(_time));
         }

@@ -44,8 +44,8 @@ namespace HeadBanger
         }
         public override void Draw(GameTime gameTime)
         {
-            HeadBangerGame.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend,
-               SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            HeadBangerGame.SpriteBatch.Begin(SpriteSortMode.Immediate,
+               BlendState.AlphaBlend);
             HeadBangerGame.SpriteBatch.Draw(_background, Vector2.Zero, Color.White);
             
             HeadBangerGame.SpriteBatch.DrawString(HeadBangerGame.Font, "Stats", new Vector2(400, 225), Color.Red, 0, Vector2.Zero, 1.5f, SpriteEffects.None, 1);

@@ -32,7 +32,7 @@ namespace HeadBanger
         public override void Update(GameTime gameTime)
         {
             // Sets timer on text draw
-            if (gameTime.TotalRealTime.TotalSeconds - this.scale > 1 && _displayType != TextType.None)
+            if (gameTime.TotalGameTime.TotalSeconds - this.scale > 1 && _displayType != TextType.None)
                 _displayType = TextType.None;
         }
 
@@ -55,7 +55,7 @@ namespace HeadBanger
 
             // Shrinks from 1 to 0 over that second. For example, 0.25 s after it is set the size
             // is 0.75.
-            float scale = (float)(1 - (gameTime.TotalRealTime.TotalSeconds - this.scale));
+            float scale = (float)(1 - (gameTime.TotalGameTime.TotalSeconds - this.scale));
             HeadBangerGame.SpriteBatch.Draw(tex, this.Position2D, null, Color.White, 0.0f,
                 new Vector2(tex.Width / 2, tex.Height / 2), scale, SpriteEffects.None, 0);
         }
@@ -68,7 +68,7 @@ namespace HeadBanger
         public void SetDisplayType(TextType textType, GameTime gameTime)
         {
             _displayType = textType;
-            scale = (float)gameTime.TotalRealTime.TotalSeconds;
+            scale = (float)gameTime.TotalGameTime.TotalSeconds;
         }
 
         TextType _displayType;

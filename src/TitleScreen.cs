@@ -189,7 +189,7 @@ namespace HeadBanger
         public override void Draw(GameTime gameTime)
         {
 
-            HeadBangerGame.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            HeadBangerGame.SpriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
 
             // Origin and position are both the image centre, so the title scales about its middle
             // and ends up at the top-left corner at 1x.
@@ -227,7 +227,7 @@ namespace HeadBanger
             {
                 if (HeadBangerGame.StorageDevice != null)
                 {
-                    HeadBangerGame.Settings = Settings.Load(HeadBangerGame.StorageDevice, "settings.xml");
+                    HeadBangerGame.Settings = HeadBangerGame.Settings.Load(HeadBangerGame.StorageDevice, "settings.xml");
                 }
             }
             catch (Exception) { }
