@@ -10,7 +10,7 @@ namespace HeadBanger
     /// </summary>
     public class CreditsScreen : Screen
     {
-        int _y;
+        float _y;
         Microsoft.Xna.Framework.Audio.Cue _cue;
 
         Texture2D _background;
@@ -91,9 +91,8 @@ namespace HeadBanger
 
         public override void Update(GameTime gameTime)
         {
-            // Aims for 0.1 pixel per real millisecond, but each frame's step is truncated. A 16.7
-            // ms frame moves 1 pixel, not 1.67, so the speed depends on frame length.
-            _y -= (int)((gameTime.ElapsedRealTime.TotalMilliseconds) * 0.10f);
+            // 0.1 pixel per real millisecond; _y keeps the fraction, so short frames still move it.
+            _y -= (float)((gameTime.ElapsedGameTime.TotalMilliseconds) * 0.10f);
 
             // The factor 1.3 allows for headings taking 1.5 lines. With 25 lines and a font height
             // of 20, the exit comes once _y drops below -650.
@@ -110,9 +109,8 @@ namespace HeadBanger
         public override void Draw(GameTime gameTime)
         {
             float y = _y;
-            // Immediate mode draws in call order, so the text lands over the background. SaveState
-            // restores the device state at End.
-            HeadBangerGame.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            // Immediate mode draws in call order, so the text lands over the background.
+            HeadBangerGame.SpriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
 
             HeadBangerGame.SpriteBatch.Draw(_background, Vector2.Zero, Color.White);
 
