@@ -21,9 +21,8 @@ namespace HeadBanger
 
             _audioEngine = new AudioEngine(@"Content/Audio/HeadBanger.xgs");
             _soundFxWaveBank = new WaveBank(_audioEngine, @"Content/Audio/SoundFxWaveBank.xwb");
-            // The offset and packet size open this bank for streaming, so music is read from disk
-            // rather than held in memory.
-            _musicWaveBank = new WaveBank(_audioEngine, @"Content/Audio/MusicWaveBank.xwb", 0, 4);
+            // MonoGame's DesktopGL plays no streaming XACT bank, so music is held in memory too.
+            _musicWaveBank = new WaveBank(_audioEngine, @"Content/Audio/MusicWaveBank.xwb");
             _soundBank = new SoundBank(_audioEngine, @"Content/Audio/SoundBank.xsb");
 
             _soundMap.Add(SoundEffect.MenuBack, "MenuBack");
