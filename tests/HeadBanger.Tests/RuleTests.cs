@@ -1,0 +1,230 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Storage;
+using Xunit;
+
+namespace HeadBanger.Tests
+{
+    /// <summary>
+    /// The rules the jobs rest on, through the game's own classes on the game's thread.
+    /// </summary>
+    [Collection("Game")]
+    public class RuleTests
+    {
+        private static readonly GameTime Frame = new GameTime(TimeSpan.FromSeconds(10), TimeSpan.FromMilliseconds(16));
+        private readonly GameDriver _game;
+
+        public RuleTests(GameDriver game)
+        {
+            _game = game;
+            _game.Start();
+            _game.GoTo<TitleScreen>(GameState.Title);
+        }
+
+        [Fact]
+        public void EveryChartHasFourLanesOfOneLengthAndCuesTheBanksHold()
+        {
+            foreach (string name in new[] { "groovytoon", "darkfuse", "metalhead", "sos" })
+            {
+                Sequence sequence = new Sequence("Content\\Sequences\\" + name + ".seq");
+                Assert.Equal(new[] { 0, 1, 2, 3 }, sequence.Channels.Select(c => c.Number));
+                Assert.All(sequence.Channels, c => Assert.Equal(sequence.Channels[0].Data.Length, c.Data.Length));
+                Assert.Contains(true, sequence.Channels[0].Data);
+                _game.Invoke(() => AudioHelper.GetCue(sequence.CueName).Dispose());
+                _game.Invoke(() => AudioHelper.GetCue(sequence.PreviewCueName).Dispose());
+            }
+            Sequence groovy = new Sequence("Content\\Sequences\\groovytoon.seq");
+            Assert.Equal(("Groovy Toon", "The Placeholders", 120, 24, 83.33333f, 240),
+                (groovy.Title, groovy.Artist, groovy.BPM, groovy.MusicLength, groovy.Interval, groovy.Channels[0].Data.Length));
+        }
+
+        [Fact]
+        public void ANoteScoresByItsDistanceFromTheStopLine()
+        {
+            (int Offset, AccuracyType Accuracy, int Points)[] window =
+            {
+                (0, AccuracyType.Perfect, 100), (1, AccuracyType.Perfect, 100), (-1, AccuracyType.Perfect, 100),
+                (2, AccuracyType.Great, 50), (-2, AccuracyType.Great, 50), (3, AccuracyType.Good, 33),
+                (-3, AccuracyType.Good, 33), (4, AccuracyType.Almost, 25), (-4, AccuracyType.Almost, 25),
+                (5, AccuracyType.None, 0), (-5, AccuracyType.None, 0),
+            };
+            WithSong(screen =>
+            {
+                foreach (var cell in window)
+                {
+                    HeadBangerGame.Player.Reset();
+                    SetNote(screen, ChannelButton.X, 20 + cell.Offset, true);
+                    Press(screen, ChannelButton.X, 20);
+                    Assert.Equal(cell.Points, HeadBangerGame.Player.Score);
+                    Assert.Equal(cell.Points > 0 ? 1 : 0, HeadBangerGame.Player.Accuracy[(int)cell.Accuracy]);
+                    SetNote(screen, ChannelButton.X, 20 + cell.Offset, false);
+                }
+
+                // The nearer of two notes is hit, and once only.
+                HeadBangerGame.Player.Reset();
+                SetNote(screen, ChannelButton.A, 22, true);
+                SetNote(screen, ChannelButton.A, 21, true);
+                Press(screen, ChannelButton.A, 20);
+                Press(screen, ChannelButton.A, 20);
+                Assert.Equal(100 + 50, HeadBangerGame.Player.Score);
+            });
+        }
+
+        [Fact]
+        public void PerfectAndGreatBuildTheComboPerfectHealsAndAMissHurtsAndRumbles()
+        {
+            WithSong(screen =>
+            {
+                Player player = HeadBangerGame.Player;
+                player.Health = 98;
+                SetNote(screen, ChannelButton.B, 20, true);
+                SetNote(screen, ChannelButton.B, 22, true);
+                Press(screen, ChannelButton.B, 20);
+                Press(screen, ChannelButton.B, 20);
+                Assert.Equal((2, 100), (player.Combo, player.Health));
+
+                SetNote(screen, ChannelButton.B, 23, true);
+                Press(screen, ChannelButton.B, 20);
+                Assert.Equal((0, 100), (player.Combo, player.Health));
+
+                player.Combo = 3;
+                HeadBangerGame.Settings.Rumble = true;
+                Miss(screen, 30);
+                Assert.Equal((95, 0, 1), (player.Health, player.Combo, player.Accuracy[(int)AccuracyType.Missed]));
+                Assert.Equal(0.75f, Vibration());
+
+                InputHelper.SetVibration(0, 0, 0);
+                HeadBangerGame.Settings.Rumble = false;
+                Miss(screen, 40);
+                Assert.Equal((90, 2), (player.Health, player.Accuracy[(int)AccuracyType.Missed]));
+                Assert.Equal(0f, Vibration());
+            });
+        }
+
+        [Fact]
+        public void TheCameraPathPassesThroughEachPointAtItsTimeAndMovesSmoothly()
+        {
+            ScriptedCamera camera = _game.Invoke(() =>
+            {
+                GameScreen screen = new GameScreen(_game.Game);
+                HeadBangerGame.Camera = new ScriptedCamera(MathHelper.PiOver4, 16 / 9f, 1, 10000);
+                typeof(GameScreen).GetMethod("InitCamera", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(screen, null);
+                return (ScriptedCamera)HeadBangerGame.Camera;
+            });
+            Vector3[] points =
+            {
+                new Vector3(0, 0, 275), new Vector3(0, 0, 200), new Vector3(100, -50, 300), new Vector3(-200, 50, 100),
+                new Vector3(-80, -25, 60), new Vector3(150, -15, 175), new Vector3(0, 75, 175), new Vector3(0, 0, 275),
+            };
+            float[] times = { 0, 10000, 20000, 30000, 40000, 44000, 48000, 54000 };
+            for (int i = 0; i < points.Length; i++)
+            {
+                Assert.True(Vector3.Distance(points[i], camera.CurvePosition.GetPointOnCurve(times[i])) < 0.01f);
+                Assert.Equal(Vector3.Zero, camera.CurveLookAt.GetPointOnCurve(times[i] + 123));
+            }
+            for (float t = 0; t < 54000; t += 50)
+                Assert.True(Vector3.Distance(camera.CurvePosition.GetPointOnCurve(t), camera.CurvePosition.GetPointOnCurve(t + 50)) < 5);
+        }
+
+        [Fact]
+        public void AHeadClipPlaysOnceAndTheCharacterGoesBackToIdle()
+        {
+            _game.Invoke(() =>
+            {
+                HeadBangerGame.Camera = new Camera(MathHelper.PiOver4, 16 / 9f, 1, 10000);
+                Character character = new Character(Vector3.Zero);
+                GameTime step = new GameTime(TimeSpan.Zero, TimeSpan.FromMilliseconds(250));
+                character.SetState(CharacterState.HeadDown);
+                character.Update(step);
+                Assert.NotEqual(CharacterState.Idle, GameDriver.Field<CharacterState>(character, "_state"));
+                character.Update(step);
+                Assert.Equal(CharacterState.Idle, GameDriver.Field<CharacterState>(character, "_state"));
+                for (int i = 0; i < 20; i++)
+                    character.Update(step);
+                Assert.Equal(CharacterState.Idle, GameDriver.Field<CharacterState>(character, "_state"));
+                character.Draw(step);
+            });
+        }
+
+        [Fact]
+        public void SettingsRoundTripThroughTheStorageDevice()
+        {
+            StorageDevice device = new StorageDevice();
+            string file = Path.Combine(device.OpenContainer("HeadBanger").Path, "rules.xml");
+            File.Delete(file);
+            Settings defaults = new Settings();
+            Assert.Same(defaults, defaults.Load(device, "rules.xml"));
+            Assert.Same(defaults, defaults.Load(null, "rules.xml"));
+
+            new Settings { GuitarMode = true, Rumble = false, AntiAlias = false, FullScreen = false }.Save(device, "rules.xml");
+            Settings loaded = defaults.Load(device, "rules.xml");
+            Assert.Equal((true, false, false, false), (loaded.GuitarMode, loaded.Rumble, loaded.AntiAlias, loaded.FullScreen));
+        }
+
+        /// <summary>
+        /// Runs the checks on a song screen that isn't shown, its chart emptied and its cue playing.
+        /// </summary>
+        private void WithSong(Action<GameScreen> checks)
+        {
+            _game.Invoke(() =>
+            {
+                HeadBangerGame.DemoMode = false;
+                HeadBangerGame.Settings = new Settings();
+                HeadBangerGame.Player.Sequence = new Sequence("Content\\Sequences\\groovytoon.seq");
+                GameScreen screen = new GameScreen(_game.Game);
+                screen.Initialize();
+                try
+                {
+                    for (int lane = 0; lane < 4; lane++)
+                        for (int row = 0; row < 50; row++)
+                            SetNote(screen, (ChannelButton)lane, row, false);
+                    GameDriver.Field<Cue>(screen, "_cue").Play();
+                    checks(screen);
+                }
+                finally
+                {
+                    screen.Dispose();
+                }
+            });
+        }
+
+        private static void SetNote(GameScreen screen, ChannelButton lane, int row, bool note, Marker marker = null)
+        {
+            Array cells = (Array)GameDriver.Field<Array>(screen, "_sequenceData").GetValue((int)lane);
+            object cell = cells.GetValue(row);
+            cell.GetType().GetField("Data").SetValue(cell, note);
+            cell.GetType().GetField("Marker").SetValue(cell, marker);
+            cells.SetValue(cell, row);
+        }
+
+        /// <summary>
+        /// A press of the lane's button while the row is at the stop line.
+        /// </summary>
+        private static void Press(GameScreen screen, ChannelButton lane, int row)
+        {
+            typeof(GameScreen).GetField("_playIndex", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(screen, row);
+            typeof(GameScreen).GetMethod("CheckButtonPress", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(screen, new object[] { Frame, row, lane, true });
+        }
+
+        /// <summary>
+        /// A note with its marker on screen, left to pass five rows beyond the stop line.
+        /// </summary>
+        private static void Miss(GameScreen screen, int row)
+        {
+            SetNote(screen, ChannelButton.Y, row, true, new Marker(MarkerType.Y, Vector2.Zero, Vector2.Zero));
+            typeof(GameScreen).GetField("_playIndex", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(screen, row + 5);
+            typeof(GameScreen).GetMethod("CheckButtonPress", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(screen, new object[] { Frame, row + 5, ChannelButton.Y, false });
+        }
+
+        private static float Vibration()
+        {
+            return (float)typeof(InputHelper).GetField("_vibrationLeft", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        }
+    }
+}
