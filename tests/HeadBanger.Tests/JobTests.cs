@@ -213,8 +213,11 @@ namespace HeadBanger.Tests
             Stopwatch time = Stopwatch.StartNew();
             while (played.Count < count && time.Elapsed < 30 * Second)
             {
-                Marker marker = _game.Invoke(() => GameDriver.Field<System.Collections.Generic.List<Marker>>(grid, "_markers")
-                    .FirstOrDefault(m => !m.IsDeleted && !played.Contains(m) && Math.Abs(m.Position.X - 128) < 25 &&
+                // The song's timer thread adds markers meanwhile, so the list is read by index, as
+                // the grid reads it.
+                System.Collections.Generic.List<Marker> markers = GameDriver.Field<System.Collections.Generic.List<Marker>>(grid, "_markers");
+                Marker marker = _game.Invoke(() => Enumerable.Range(0, markers.Count).Select(i => markers[i])
+                    .FirstOrDefault(m => m != null && !m.IsDeleted && !played.Contains(m) && Math.Abs(m.Position.X - 128) < 25 &&
                                          heights.Contains(m.Position.Y)));
                 if (marker == null)
                     continue;
@@ -268,7 +271,7 @@ namespace HeadBanger.Tests
             PlayLanes(screen, heights, frets, null, 2);
             Assert.Equal(0, HeadBangerGame.Player.Score);
             PlayLanes(screen, heights, frets, Keys.Down, 3);
-            Assert.True(HeadBangerGame.Player.Score >= 250);
+            Assert.Equal(3, HeadBangerGame.Player.Accuracy.Skip((int)AccuracyType.Perfect).Take(4).Sum());
 
             _game.Press(Keys.F1);
             _game.WaitFor<StatsScreen>(Second);
