@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Xml.Serialization;
+using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
@@ -144,7 +144,7 @@ namespace HeadBanger.Tests
         {
             MusicSelectScreen screen = _game.GoTo<MusicSelectScreen>(GameState.MusicSelect);
             MusicList list = GameDriver.Field<MusicList>(screen, "_musicList");
-            MusicSelectItem[] items = _game.Invoke(() => GameDriver.Field<System.Collections.Generic.List<MusicSelectItem>>(list, "_items").ToArray());
+            MusicSelectItem[] items = _game.Invoke(() => GameDriver.Field<List<MusicSelectItem>>(list, "_items").ToArray());
             Assert.Equal(new[] { "Groovy Toon", "Dark Fuse", "Metal Head", "S.O.S." }, items.Select(i => i.Sequence.Title));
             Assert.Equal(new[] { false, false, true, true }, items.Select(i => i.Locked));
             Assert.Equal("GroovyToonPreview", _game.Invoke(() => PlayingPreview(list)));
@@ -209,13 +209,13 @@ namespace HeadBanger.Tests
         private void PlayLanes(GameScreen screen, float[] heights, Keys[] keys, Keys? strum, int count)
         {
             object grid = GameDriver.Field<object>(screen, "_grid");
-            System.Collections.Generic.HashSet<Marker> played = new System.Collections.Generic.HashSet<Marker>();
+            HashSet<Marker> played = new HashSet<Marker>();
             Stopwatch time = Stopwatch.StartNew();
             while (played.Count < count && time.Elapsed < 30 * Second)
             {
                 // The song's timer thread adds markers meanwhile, so the list is read by index, as
                 // the grid reads it.
-                System.Collections.Generic.List<Marker> markers = GameDriver.Field<System.Collections.Generic.List<Marker>>(grid, "_markers");
+                List<Marker> markers = GameDriver.Field<List<Marker>>(grid, "_markers");
                 Marker marker = _game.Invoke(() => Enumerable.Range(0, markers.Count).Select(i => markers[i])
                     .FirstOrDefault(m => m != null && !m.IsDeleted && !played.Contains(m) && Math.Abs(m.Position.X - 128) < 25 &&
                                          heights.Contains(m.Position.Y)));
