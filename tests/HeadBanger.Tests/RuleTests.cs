@@ -202,13 +202,13 @@ namespace HeadBanger.Tests
         }
 
         /// <summary>
-        /// A press of the lane's button while the row is at the stop line.
+        /// A frame with the row at the stop line and the lane's button pressed, or not.
         /// </summary>
-        private static void Press(GameScreen screen, ChannelButton lane, int row)
+        private static void Press(GameScreen screen, ChannelButton lane, int row, bool pressed = true)
         {
             typeof(GameScreen).GetField("_playIndex", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(screen, row);
             typeof(GameScreen).GetMethod("CheckButtonPress", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(screen, new object[] { Frame, row, lane, true });
+                .Invoke(screen, new object[] { Frame, row, lane, pressed });
         }
 
         /// <summary>
@@ -217,9 +217,7 @@ namespace HeadBanger.Tests
         private static void Miss(GameScreen screen, int row)
         {
             SetNote(screen, ChannelButton.Y, row, true, new Marker(MarkerType.Y, Vector2.Zero, Vector2.Zero));
-            typeof(GameScreen).GetField("_playIndex", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(screen, row + 5);
-            typeof(GameScreen).GetMethod("CheckButtonPress", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(screen, new object[] { Frame, row + 5, ChannelButton.Y, false });
+            Press(screen, ChannelButton.Y, row + 5, false);
         }
 
         private static float Vibration()
