@@ -57,8 +57,11 @@ namespace HeadBanger
                 _fire[i] =
                     HeadBangerGame.ContentManager.Load<Texture2D>("Content/Images/Fire/fire" + i.ToString());
 
-            foreach (Marker marker in _markers)
-                marker.LoadContent();
+            lock (_markers)
+            {
+                foreach (Marker marker in _markers)
+                    marker.LoadContent();
+            }
         }
 
         public override void Update(GameTime gameTime)
@@ -86,21 +89,26 @@ namespace HeadBanger
                 }
             }
 
-            for (int x = 0; x < _markers.Count; ++x)
+            // The song's timer thread adds markers while this thread walks and prunes the list,
+            // so every use of it takes the list's lock.
+            lock (_markers)
             {
-                Marker marker = _markers[x] as Marker;
-                // Markers are dropped once fully past the left edge; marking first and removing
-                // after the loop keeps the index walk valid.
-                if (marker.Position.X < -64)
+                for (int x = 0; x < _markers.Count; ++x)
                 {
-                    marker.IsDeleted = true;
+                    Marker marker = _markers[x] as Marker;
+                    // Markers are dropped once fully past the left edge; marking first and removing
+                    // after the loop keeps the index walk valid.
+                    if (marker.Position.X < -64)
+                    {
+                        marker.IsDeleted = true;
+                    }
+                    else
+                    {
+                        marker.Update(gameTime);
+                    }
                 }
-                else
-                {
-                    marker.Update(gameTime);
-                }
+                _markers.RemoveAll(IsDeleted);
             }
-            _markers.RemoveAll(IsDeleted);
         }
 
         private static bool IsDeleted(Marker m)
@@ -149,11 +157,14 @@ namespace HeadBanger
 
             }
 
-            for (int i = 0; i < _markers.Count; ++i)
+            lock (_markers)
             {
-                if (_markers[i] != null && !_markers[i].IsDeleted)
+                for (int i = 0; i < _markers.Count; ++i)
                 {
-                    _markers[i].Draw(gameTime);
+                    if (_markers[i] != null && !_markers[i].IsDeleted)
+                    {
+                        _markers[i].Draw(gameTime);
+                    }
                 }
             }
         }
@@ -194,22 +205,26 @@ namespace HeadBanger
                 case ChannelButton.A:
                     m = new Marker(MarkerType.A,
                                    new Vector2(HeadBangerGame.ScreenWidth, Position2D.Y + (_positions[0] - ButtonOffset)), velocity);
-                    _markers.Add(m);
+                    lock (_markers)
+                        _markers.Add(m);
                     break;
                 case ChannelButton.B:
                     m = new Marker(MarkerType.B,
                                    new Vector2(HeadBangerGame.ScreenWidth, Position2D.Y + (_positions[1] - ButtonOffset)), velocity);
-                    _markers.Add(m);
+                    lock (_markers)
+                        _markers.Add(m);
                     break;
                 case ChannelButton.X:
                     m = new Marker(MarkerType.X,
                                    new Vector2(HeadBangerGame.ScreenWidth, Position2D.Y + (_positions[2] - ButtonOffset)), velocity);
-                    _markers.Add(m);
+                    lock (_markers)
+                        _markers.Add(m);
                     break;
                 case ChannelButton.Y:
                     m = new Marker(MarkerType.Y,
                                    new Vector2(HeadBangerGame.ScreenWidth, Position2D.Y + (_positions[3] - ButtonOffset)), velocity);
-                    _markers.Add(m);
+                    lock (_markers)
+                        _markers.Add(m);
                     break;
                 default:
                     throw new Exception("Invalid marker type");
@@ -219,11 +234,14 @@ namespace HeadBanger
 
         public void ClearMarkers()
         {
-            foreach (Marker m in _markers)
+            lock (_markers)
             {
-                m.IsDeleted = true;
+                foreach (Marker m in _markers)
+                {
+                    m.IsDeleted = true;
+                }
+                _markers.RemoveAll(IsDeleted);
             }
-            _markers.RemoveAll(IsDeleted);
         }
     }
 }

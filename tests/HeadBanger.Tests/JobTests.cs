@@ -213,12 +213,15 @@ namespace HeadBanger.Tests
             Stopwatch time = Stopwatch.StartNew();
             while (played.Count < count && time.Elapsed < 30 * Second)
             {
-                // The song's timer thread adds markers meanwhile, so the list is read by index, as
-                // the grid reads it.
+                // The song's timer thread adds markers meanwhile, so the list is read under its
+                // lock, as the grid reads it.
                 List<Marker> markers = GameDriver.Field<List<Marker>>(grid, "_markers");
-                Marker marker = _game.Invoke(() => Enumerable.Range(0, markers.Count).Select(i => markers[i])
-                    .FirstOrDefault(m => m != null && !m.IsDeleted && !played.Contains(m) && Math.Abs(m.Position.X - 128) < 25 &&
-                                         heights.Contains(m.Position.Y)));
+                Marker marker = _game.Invoke(() =>
+                {
+                    lock (markers)
+                        return markers.FirstOrDefault(m => !m.IsDeleted && !played.Contains(m) && Math.Abs(m.Position.X - 128) < 25 &&
+                                                           heights.Contains(m.Position.Y));
+                });
                 if (marker == null)
                     continue;
                 played.Add(marker);
