@@ -34,6 +34,8 @@ namespace HeadBanger.Tests
                 Assert.Equal(new[] { 0, 1, 2, 3 }, sequence.Channels.Select(c => c.Number));
                 Assert.All(sequence.Channels, c => Assert.Equal(sequence.Channels[0].Data.Length, c.Data.Length));
                 Assert.Contains(true, sequence.Channels[0].Data);
+                // The song ends once its last row is added, so its last eight beats have no notes.
+                Assert.All(sequence.Channels, c => Assert.DoesNotContain(true, c.Data.Skip(c.Data.Length - 48)));
                 _game.Invoke(() => AudioHelper.GetCue(sequence.CueName).Dispose());
                 _game.Invoke(() => AudioHelper.GetCue(sequence.PreviewCueName).Dispose());
             }
