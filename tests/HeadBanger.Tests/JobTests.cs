@@ -188,7 +188,8 @@ namespace HeadBanger.Tests
             PlayLanes(screen, new[] { 193f, 149f }, new[] { Keys.D4, Keys.D3 }, null, 6);
             Assert.True(_game.Invoke(() => player.Accuracy[(int)AccuracyType.Perfect] + player.Accuracy[(int)AccuracyType.Great] >= 5));
             Assert.True(_game.WaitUntil(() => player.Accuracy[(int)AccuracyType.Missed] > 0, 10 * Second), "nothing was missed");
-            Assert.Equal(49151, SdlInput.LastRumble);
+            // A miss rumbles for 100 ms only, so the rumble is looked for while the misses go on.
+            Assert.True(_game.WaitUntil(() => SdlInput.LastRumble == 49151, 10 * Second), "a miss did not rumble");
             Assert.NotEqual(start, _game.Invoke(() => camera.ViewPosition));
 
             Stage stage = GameDriver.Field<Stage>(screen, "_stage");
