@@ -12,6 +12,11 @@ namespace HeadBanger
         private bool[] _data;
 
         /// <summary>
+        /// Leaves Number 0 and Data null, for the XML serializer to fill.
+        /// </summary>
+        public Channel() { }
+
+        /// <summary>
         /// Leaves Data null; the step array arrives later, e.g. through deserialization.
         /// </summary>
         public Channel(int channelNumber)

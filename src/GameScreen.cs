@@ -131,10 +131,13 @@ namespace HeadBanger
 
             // The chart data is copied so that hits can clear Data without changing the Sequence.
             // Every lane is read with the row count of lane 0, so all four lanes must be at least
-            // that long.
+            // that long. Each lane ends in empty rows, as many as a marker takes to reach the stop
+            // line (1152 px) and ten more, so that the timer goes on until the chart's last row has
+            // passed the stop line by the rows in which it can still be hit or missed.
             for (int i = 0; i < 4; i++)
             {
-                _sequenceData[i] = new SequenceData[HeadBangerGame.Player.Sequence.Channels[i].Data.Length];
+                _sequenceData[i] = new SequenceData[HeadBangerGame.Player.Sequence.Channels[i].Data.Length +
+                    (int)(1152 / _velocity.X / HeadBangerGame.Player.Sequence.Interval) + 10];
                 for (int j = 0; j < HeadBangerGame.Player.Sequence.Channels[i].Data.Length; j++)
                 {
                     _sequenceData[i][j].Data = HeadBangerGame.Player.Sequence.Channels[i].Data[j];
@@ -486,8 +489,10 @@ namespace HeadBanger
                 _camera.Update(gameTime);
             }
 
-            // Every row has been added: the win state.
-            if (_index > _sequenceData[0].Length - 1)
+            // Every row of the chart has been added, and every note not hit has passed the stop line
+            // by more than the five rows after which it counts as missed: the win state.
+            if (_index > HeadBangerGame.Player.Sequence.Channels[0].Data.Length - 1 &&
+                Array.TrueForAll(_sequenceData, lane => Array.FindLastIndex(lane, cell => cell.Data) < _playIndex - 5))
             {
                 _character.SetState(CharacterState.Win);
                 _screenMode = ScreenMode.End;

@@ -2,8 +2,11 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Xml.Linq;
+using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Storage;
 using Xunit;
 
@@ -34,7 +37,7 @@ namespace HeadBanger.Tests
                 Assert.Equal(new[] { 0, 1, 2, 3 }, sequence.Channels.Select(c => c.Number));
                 Assert.All(sequence.Channels, c => Assert.Equal(sequence.Channels[0].Data.Length, c.Data.Length));
                 Assert.Contains(true, sequence.Channels[0].Data);
-                // The song ends once its last row is added, so its last eight beats have no notes.
+                // Each chart closes on eight beats of rest.
                 Assert.All(sequence.Channels, c => Assert.DoesNotContain(true, c.Data.Skip(c.Data.Length - 48)));
                 _game.Invoke(() => AudioHelper.GetCue(sequence.CueName).Dispose());
                 _game.Invoke(() => AudioHelper.GetCue(sequence.PreviewCueName).Dispose());
@@ -42,6 +45,14 @@ namespace HeadBanger.Tests
             Sequence groovy = new Sequence("Content\\Sequences\\groovytoon.seq");
             Assert.Equal(("Groovy Toon", "The Placeholders", 120, 24, 83.33333f, 240),
                 (groovy.Title, groovy.Artist, groovy.BPM, groovy.MusicLength, groovy.Interval, groovy.Channels[0].Data.Length));
+
+            // A channel of the chart also reads through the XML serializer, as its attributes say.
+            XElement element;
+            using (Stream stream = TitleContainer.OpenStream("Content/Sequences/groovytoon.seq"))
+                element = XDocument.Load(stream).Root.Elements("Channel").ElementAt(2);
+            Channel channel = (Channel)new XmlSerializer(typeof(Channel)).Deserialize(element.CreateReader());
+            Assert.Equal(2, channel.Number);
+            Assert.Equal(groovy.Channels[2].Data, channel.Data);
         }
 
         [Fact]
@@ -104,6 +115,31 @@ namespace HeadBanger.Tests
                 Miss(screen, 40);
                 Assert.Equal((90, 2), (player.Health, player.Accuracy[(int)AccuracyType.Missed]));
                 Assert.Equal(0f, Vibration());
+
+                // The meter shows the health as a share of its texture's width, at its height.
+                HealthMeter meter = GameDriver.Field<HealthMeter>(screen, "_healthMeter");
+                Texture2D texture = GameDriver.Field<Texture2D>(meter, "_tex");
+                Assert.Equal(new Point(texture.Width * 90 / 100, texture.Height), DrawnSize(meter));
+            });
+        }
+
+        [Fact]
+        public void TheSongIsWonOnlyOnceTheNotesOfItsLastRowsHavePassed()
+        {
+            WithSong(screen =>
+            {
+                // Every row of the chart is added while a note of its last row is still on its way.
+                FieldInfo mode = typeof(GameScreen).GetField("_screenMode", BindingFlags.Instance | BindingFlags.NonPublic);
+                mode.SetValue(screen, Enum.Parse(mode.FieldType, "Play"));
+                typeof(GameScreen).GetField("_index", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(screen, 240);
+                SetNote(screen, ChannelButton.Y, 239, true, new Marker(MarkerType.Y, Vector2.Zero, Vector2.Zero));
+                foreach (int row in new[] { 230, 244, 245 })
+                {
+                    typeof(GameScreen).GetField("_playIndex", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(screen, row);
+                    screen.Update(Frame);
+                    Assert.Equal(row < 245 ? "Play" : "End", mode.GetValue(screen).ToString());
+                }
+                Assert.Equal((1, 95), (HeadBangerGame.Player.Accuracy[(int)AccuracyType.Missed], HeadBangerGame.Player.Health));
             });
         }
 
@@ -220,6 +256,28 @@ namespace HeadBanger.Tests
         {
             SetNote(screen, ChannelButton.Y, row, true, new Marker(MarkerType.Y, Vector2.Zero, Vector2.Zero));
             Press(screen, ChannelButton.Y, row + 5, false);
+        }
+
+        /// <summary>
+        /// The width and height of what the drawable draws, read back from a target of the
+        /// screen's size.
+        /// </summary>
+        private Point DrawnSize(Drawable drawable)
+        {
+            GraphicsDevice device = _game.Game.GraphicsDevice;
+            using (RenderTarget2D target = new RenderTarget2D(device, HeadBangerGame.ScreenWidth, HeadBangerGame.ScreenHeight))
+            {
+                device.SetRenderTarget(target);
+                device.Clear(Color.Transparent);
+                HeadBangerGame.SpriteBatch.Begin();
+                drawable.Draw(Frame);
+                HeadBangerGame.SpriteBatch.End();
+                device.SetRenderTarget(null);
+                Color[] pixels = new Color[target.Width * target.Height];
+                target.GetData(pixels);
+                int[] drawn = Enumerable.Range(0, pixels.Length).Where(i => pixels[i].A > 0).ToArray();
+                return new Point(drawn.Select(i => i % target.Width).Distinct().Count(), drawn.Select(i => i / target.Width).Distinct().Count());
+            }
         }
 
         private static float Vibration()
