@@ -540,29 +540,22 @@ namespace HeadBanger
                 }
             }
 
-            if (!InputHelper.RawState.A ||
-                !InputHelper.RawState.B ||
-                !InputHelper.RawState.X ||
-                !InputHelper.RawState.Y)
-            {
+            // Guitar mode passes the raw (held) state. Otherwise the button comes from
+            // CurrentState.
+            CheckButtonPress(gameTime, _playIndex, ChannelButton.A,
+                HeadBangerGame.Settings.GuitarMode ? InputHelper.RawState.A : InputHelper.CurrentState.A);
+            CheckButtonPress(gameTime, _playIndex, ChannelButton.B,
+                HeadBangerGame.Settings.GuitarMode ? InputHelper.RawState.B : InputHelper.CurrentState.B);
+            CheckButtonPress(gameTime, _playIndex, ChannelButton.X,
+                HeadBangerGame.Settings.GuitarMode ? InputHelper.RawState.X : InputHelper.CurrentState.X);
+            CheckButtonPress(gameTime, _playIndex, ChannelButton.Y,
+                HeadBangerGame.Settings.GuitarMode ? InputHelper.RawState.Y : InputHelper.CurrentState.Y);
 
-                // Guitar mode passes the raw (held) state. Otherwise the button comes from
-                // CurrentState.
-                CheckButtonPress(gameTime, _playIndex, ChannelButton.A,
-                    HeadBangerGame.Settings.GuitarMode ? InputHelper.RawState.A : InputHelper.CurrentState.A);
-                CheckButtonPress(gameTime, _playIndex, ChannelButton.B,
-                    HeadBangerGame.Settings.GuitarMode ? InputHelper.RawState.B : InputHelper.CurrentState.B);
-                CheckButtonPress(gameTime, _playIndex, ChannelButton.X,
-                    HeadBangerGame.Settings.GuitarMode ? InputHelper.RawState.X : InputHelper.CurrentState.X);
-                CheckButtonPress(gameTime, _playIndex, ChannelButton.Y,
-                    HeadBangerGame.Settings.GuitarMode ? InputHelper.RawState.Y : InputHelper.CurrentState.Y);
-
-                // Lane lights stay on while the button is held down.
-                if (!InputHelper.RawState.A) _grid.ChannelLightOff(ChannelButton.A);
-                if (!InputHelper.RawState.B) _grid.ChannelLightOff(ChannelButton.B);
-                if (!InputHelper.RawState.X) _grid.ChannelLightOff(ChannelButton.X);
-                if (!InputHelper.RawState.Y) _grid.ChannelLightOff(ChannelButton.Y);
-            }
+            // Lane lights stay on while the button is held down.
+            if (!InputHelper.RawState.A) _grid.ChannelLightOff(ChannelButton.A);
+            if (!InputHelper.RawState.B) _grid.ChannelLightOff(ChannelButton.B);
+            if (!InputHelper.RawState.X) _grid.ChannelLightOff(ChannelButton.X);
+            if (!InputHelper.RawState.Y) _grid.ChannelLightOff(ChannelButton.Y);
         }
         
         void UpdateEndMode(GameTime gameTime)
