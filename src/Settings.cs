@@ -43,11 +43,15 @@ namespace HeadBanger
             // XmlSerializer fills the public fields, so a new setting needs to be a public field
             // to be saved.
             XmlSerializer serializer = new XmlSerializer(typeof(Settings));
-            Settings data = (Settings)serializer.Deserialize(stream);
-
-            stream.Close();
-            container.Dispose();
-            return data;
+            try
+            {
+                return (Settings)serializer.Deserialize(stream);
+            }
+            finally
+            {
+                stream.Close();
+                container.Dispose();
+            }
         }
 
         /// <summary>
@@ -62,13 +66,19 @@ namespace HeadBanger
 
             StorageContainer container = device.OpenContainer("HeadBanger");
 
-            // File.Create overwrites any earlier settings file.
-            Stream stream = File.Create(Path.Combine(container.Path, path));
-            XmlSerializer serializer = new XmlSerializer(typeof(Settings));
-            serializer.Serialize(stream, this);
-
-            stream.Close();
-            container.Dispose();
+            try
+            {
+                // File.Create overwrites any earlier settings file.
+                using (Stream stream = File.Create(Path.Combine(container.Path, path)))
+                {
+                    XmlSerializer serializer = new XmlSerializer(typeof(Settings));
+                    serializer.Serialize(stream, this);
+                }
+            }
+            finally
+            {
+                container.Dispose();
+            }
         }
     }
 }
