@@ -58,9 +58,7 @@ namespace HeadBanger
 
         public void SetState(CharacterState state)
         {
-            // The stored state is always HeadRight whatever is passed, so only the clip reflects
-            // the requested state.
-            _state = CharacterState.HeadRight;
+            _state = state;
             animationPlayer.StartClip(_clips[(int)state]);
         }
 
