@@ -23,7 +23,7 @@ namespace HeadBanger
         /// </summary>
         Texture2D[] _texs = new Texture2D[6];
         AccuracyType _displayType;
-        private float scale;
+        private float _startTime;
         public AccuracyDisplay(Vector2 position)
             : base(position)
         {
@@ -44,7 +44,7 @@ namespace HeadBanger
         public override void Update(GameTime gameTime)
         {
             // Clears the rating 0.5 seconds of real time after it was set.
-            if (gameTime.TotalGameTime.TotalSeconds - scale > 0.5f && _displayType != AccuracyType.None)
+            if (gameTime.TotalGameTime.TotalSeconds - _startTime > 0.5f && _displayType != AccuracyType.None)
             {
                 _displayType = AccuracyType.None;
             }
@@ -56,7 +56,7 @@ namespace HeadBanger
             {
                 Texture2D tex = _texs[(int)_displayType];
                 // Shrinks from 2x to 1.5x over its half second, drawn about the image centre.
-                HeadBangerGame.SpriteBatch.Draw(tex,Position2D,null,Color.White,0,new Vector2(tex.Width/2,tex.Height/2),2-(float)(gameTime.TotalGameTime.TotalSeconds-scale),SpriteEffects.None,0f);
+                HeadBangerGame.SpriteBatch.Draw(tex,Position2D,null,Color.White,0,new Vector2(tex.Width/2,tex.Height/2),2-(float)(gameTime.TotalGameTime.TotalSeconds-_startTime),SpriteEffects.None,0f);
                 if (HeadBangerGame.Player.Combo > 0)
                 {
                     HeadBangerGame.SpriteBatch.DrawString(HeadBangerGame.Font, HeadBangerGame.Player.Combo + " Combo", new Vector2(HeadBangerGame.ScreenWidth / 2, 360), Color.White, 0, HeadBangerGame.Font.MeasureString(HeadBangerGame.Player.Combo + " Combo") / 2f, 1, SpriteEffects.None, 0f);
@@ -70,7 +70,7 @@ namespace HeadBanger
         public void SetDisplayType(AccuracyType displayType, GameTime gameTime)
         {
             _displayType = displayType;
-            scale = (float)gameTime.TotalGameTime.TotalSeconds;
+            _startTime = (float)gameTime.TotalGameTime.TotalSeconds;
         }
     }
 }

@@ -14,7 +14,7 @@ namespace HeadBanger
         private int _colorValue;
         private int _colorScale = 1;
         private Cue _cue;
-        private int _updateHack;
+        private int _updateCount;
 
         public GSLogoScreen(Game game)
             : base(game)
@@ -40,7 +40,7 @@ namespace HeadBanger
             base.Update(gameTime);
             // The first ten or so frames are skipped before checking the cue, since it may not
             // report playing straight after Play; A or Start skips ahead at once.
-            if (_updateHack++ > 10 && !_cue.IsPlaying || InputHelper.CurrentState.A || InputHelper.CurrentState.Start)
+            if (_updateCount++ > 10 && !_cue.IsPlaying || InputHelper.CurrentState.A || InputHelper.CurrentState.Start)
             {
                 _colorScale = -20;
             }

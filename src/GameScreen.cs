@@ -347,16 +347,16 @@ namespace HeadBanger
         /// <summary>
         /// Checks to see if there is a marker for a certain pressed button to destroy
         /// </summary>
-        /// <param name="i"></param>
+        /// <param name="offset"></param>
         /// <param name="accuracyType"></param>
         /// <param name="channel"></param>
         /// <param name="button"></param>
         /// <param name="gameTime"></param>
         /// <returns></returns>
-        bool CheckForMarker(int i, AccuracyType accuracyType, ChannelButton channel, bool button, GameTime gameTime)
+        bool CheckForMarker(int offset, AccuracyType accuracyType, ChannelButton channel, bool button, GameTime gameTime)
         {
             // Check to see if there is a note still on the list
-            if (_sequenceData[(int)channel][_playIndex + i].Data)
+            if (_sequenceData[(int)channel][_playIndex + offset].Data)
             {
                 if (HeadBangerGame.DemoMode ||
                     (!HeadBangerGame.Settings.GuitarMode && button) ||
@@ -367,14 +367,14 @@ namespace HeadBanger
                     // 100 and a value of 2 gives 50.
                     HeadBangerGame.Player.Score += (100 / (int)accuracyType);
 
-                    if (_sequenceData[(int)channel][_playIndex + i].Marker != null)
+                    if (_sequenceData[(int)channel][_playIndex + offset].Marker != null)
                     {
-                        _sequenceData[(int)channel][_playIndex + i].Marker.IsDeleted = true;
+                        _sequenceData[(int)channel][_playIndex + offset].Marker.IsDeleted = true;
                     }
                     // Clearing Data stops the same note from being hit again or later counted as
                     // missed.
-                    _sequenceData[(int)channel][_playIndex + i].Data = false;
-                    _sequenceData[(int)channel][_playIndex + i].Marker = null;
+                    _sequenceData[(int)channel][_playIndex + offset].Data = false;
+                    _sequenceData[(int)channel][_playIndex + offset].Marker = null;
                     _accuracyDisplay.SetDisplayType(accuracyType, gameTime);
                                         
                     //increment or reset combo

@@ -31,9 +31,9 @@ namespace HeadBanger
         Animation _animation;
         MarkerType _type;
         /// <summary>
-        /// Holds the time the pulse began in seconds, not a scale factor.
+        /// The real time in seconds at which the pulse began.
         /// </summary>
-        private double scale;
+        private double _startTime;
 
         public Marker(MarkerType type, Vector2 position, Vector2 velocity)
             : base(position)
@@ -70,7 +70,7 @@ namespace HeadBanger
         {
             Position.X -= Velocity.X * (float) gameTime.ElapsedGameTime.TotalMilliseconds;
             // A pulse lasts 0.1 seconds of real time before drawing goes back to normal.
-            if (gameTime.TotalGameTime.TotalSeconds - scale > 0.1f && _animation == Animation.Pulse)
+            if (gameTime.TotalGameTime.TotalSeconds - _startTime > 0.1f && _animation == Animation.Pulse)
             {
                 _animation = Animation.None;
             }
@@ -87,7 +87,7 @@ namespace HeadBanger
                 case Animation.Pulse:
                     // Drawn about its centre, shrinking from 1x toward 0.9x while the pulse lasts,
                     // e.g. 0.05 s in gives 0.95x.
-                    HeadBangerGame.SpriteBatch.Draw(_texture, Vector2.Add(new Vector2(Position.X, Position.Y), new Vector2(_texture.Width/2, _texture.Height/2)), null, Color.White, 0f, new Vector2(_texture.Width / 2, _texture.Height / 2), (1f - (float)(gameTime.TotalGameTime.TotalSeconds - scale)), SpriteEffects.None, 0f);
+                    HeadBangerGame.SpriteBatch.Draw(_texture, Vector2.Add(new Vector2(Position.X, Position.Y), new Vector2(_texture.Width/2, _texture.Height/2)), null, Color.White, 0f, new Vector2(_texture.Width / 2, _texture.Height / 2), (1f - (float)(gameTime.TotalGameTime.TotalSeconds - _startTime)), SpriteEffects.None, 0f);
     
                     break;
             }
@@ -99,7 +99,7 @@ namespace HeadBanger
         public void Pulse(GameTime gameTime)
         {
             _animation = Animation.Pulse;
-            scale = gameTime.TotalGameTime.TotalSeconds;
+            _startTime = gameTime.TotalGameTime.TotalSeconds;
         }
     }
 }

@@ -21,7 +21,7 @@ namespace HeadBanger
         /// </summary>
         private float _direction; // -1 = left, 1 = right
         private float _rotation;
-        private float _roationFactor; // degrees per pixel;
+        private float _rotationFactor; // degrees per pixel;
         public bool Moving;
 
         public Sequence Sequence;
@@ -58,7 +58,7 @@ namespace HeadBanger
                     // Rotation grows with distance covered; with the factor set to 360 over the
                     // full travel, one trip turns the item exactly one full spin, e.g. 400 px
                     // travel gives 0.9 degrees per pixel.
-                    _rotation += (float)(_roationFactor * _direction * Math.Abs(distance));
+                    _rotation += (float)(_rotationFactor * _direction * Math.Abs(distance));
                 }
             }
         }
@@ -96,7 +96,7 @@ namespace HeadBanger
             Vector2 distance = Position2D - _destination;
             // If the item already sits at the destination, distance.X is zero and the factor
             // becomes infinite; Update then snaps it on the first frame before the factor is used.
-            _roationFactor = 360.0f / distance.X;
+            _rotationFactor = 360.0f / distance.X;
         }
 
         public void MoveRight(GameTime gameTime, Vector2 source, Vector2 destination)
@@ -110,7 +110,7 @@ namespace HeadBanger
             _direction = 1.0f;
             Moving = true;
             Vector2 distance = _destination - Position2D;
-            _roationFactor = 360.0f / distance.X;
+            _rotationFactor = 360.0f / distance.X;
         }
     }
 }

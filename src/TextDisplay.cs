@@ -32,7 +32,7 @@ namespace HeadBanger
         public override void Update(GameTime gameTime)
         {
             // Sets timer on text draw
-            if (gameTime.TotalGameTime.TotalSeconds - this.scale > 1 && _displayType != TextType.None)
+            if (gameTime.TotalGameTime.TotalSeconds - _startTime > 1 && _displayType != TextType.None)
                 _displayType = TextType.None;
         }
 
@@ -55,7 +55,7 @@ namespace HeadBanger
 
             // Shrinks from 1 to 0 over that second. For example, 0.25 s after it is set the size
             // is 0.75.
-            float scale = (float)(1 - (gameTime.TotalGameTime.TotalSeconds - this.scale));
+            float scale = (float)(1 - (gameTime.TotalGameTime.TotalSeconds - _startTime));
             HeadBangerGame.SpriteBatch.Draw(tex, this.Position2D, null, Color.White, 0.0f,
                 new Vector2(tex.Width / 2, tex.Height / 2), scale, SpriteEffects.None, 0);
         }
@@ -68,11 +68,11 @@ namespace HeadBanger
         public void SetDisplayType(TextType textType, GameTime gameTime)
         {
             _displayType = textType;
-            scale = (float)gameTime.TotalGameTime.TotalSeconds;
+            _startTime = (float)gameTime.TotalGameTime.TotalSeconds;
         }
 
         TextType _displayType;
-        float scale;
+        float _startTime;
 
         Texture2D[] _texs = new Texture2D[5];
     }
