@@ -92,7 +92,7 @@ namespace HeadBanger
         public override void Update(GameTime gameTime)
         {
             // 0.1 pixel per real millisecond; _y keeps the fraction, so short frames still move it.
-            _y -= (float)((gameTime.ElapsedGameTime.TotalMilliseconds) * 0.10f);
+            _y -= (float)(gameTime.ElapsedGameTime.TotalMilliseconds * 0.10f);
 
             // The factor 1.3 allows for headings taking 1.5 lines. With 25 lines and a font height
             // of 20, the exit comes once _y drops below -650.

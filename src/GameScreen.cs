@@ -107,7 +107,7 @@ namespace HeadBanger
             // This must come before InitCamera, which casts HeadBangerGame.Camera to
             // ScriptedCamera.
             HeadBangerGame.Camera = new ScriptedCamera(MathHelper.PiOver4,
-                (float)HeadBangerGame.ScreenWidth / (float)HeadBangerGame.ScreenHeight,
+                (float)HeadBangerGame.ScreenWidth / HeadBangerGame.ScreenHeight,
                 1, 10000);
 
             InitCamera();
@@ -170,9 +170,8 @@ namespace HeadBanger
             _time = 0;
 
             // Timing uses the wall clock rather than GameTime, so rows keep their pace whatever
-            // the frame rate. One millisecond is 10,000 ticks.
-            var st = DateTime.UtcNow;
-            long start = st.Ticks;
+            // the frame rate.
+            long start = DateTime.UtcNow.Ticks;
             float currentTime;
             
             while (_threadRunning)
@@ -188,9 +187,9 @@ namespace HeadBanger
                 }
                 else
                 {
-                    _time = (DateTime.UtcNow.Ticks - start) / 10000.0f;
+                    _time = (DateTime.UtcNow.Ticks - start) / (float)TimeSpan.TicksPerMillisecond;
                 }
-                currentTime = (DateTime.UtcNow.Ticks - start) / 10000.0f;
+                currentTime = (DateTime.UtcNow.Ticks - start) / (float)TimeSpan.TicksPerMillisecond;
 
                 // Play sequence when interval expires
                 if ((currentTime - lastTime) > (long)HeadBangerGame.Player.Sequence.Interval && _index < _sequenceData[0].Length)
@@ -246,28 +245,28 @@ namespace HeadBanger
             // Keys are in milliseconds and are read against the real time ScriptedCamera builds up
             // while the song plays. Points sit at 0, 10000, 20000, 30000, 40000, 44000, 48000 and
             // 54000 ms. The last one returns to the first position.
-            double time = 0.0;
+            float time = 0;
 
             // One look-at point, so the camera always faces the origin.
-            _camera.CurveLookAt.AddPoint(new Vector3(0, 0, 0), (float)(time));
+            _camera.CurveLookAt.AddPoint(new Vector3(0, 0, 0), time);
 
-            _camera.CurvePosition.AddPoint(new Vector3(0, 0, 275), (float)(time));
+            _camera.CurvePosition.AddPoint(new Vector3(0, 0, 275), time);
             time += 10000f;
-            _camera.CurvePosition.AddPoint(new Vector3(0, 0, 200), (float)(time));
-            time += 10000f;
-
-            _camera.CurvePosition.AddPoint(new Vector3(100, -50, 300), (float)(time));
-            time += 10000f;
-            _camera.CurvePosition.AddPoint(new Vector3(-200, 50, 100), (float)(time));
+            _camera.CurvePosition.AddPoint(new Vector3(0, 0, 200), time);
             time += 10000f;
 
-            _camera.CurvePosition.AddPoint(new Vector3(-80, -25, 60), (float)(time));
+            _camera.CurvePosition.AddPoint(new Vector3(100, -50, 300), time);
+            time += 10000f;
+            _camera.CurvePosition.AddPoint(new Vector3(-200, 50, 100), time);
+            time += 10000f;
+
+            _camera.CurvePosition.AddPoint(new Vector3(-80, -25, 60), time);
             time += 4000f;
-            _camera.CurvePosition.AddPoint(new Vector3(150, -15, 175), (float)(time));
+            _camera.CurvePosition.AddPoint(new Vector3(150, -15, 175), time);
             time += 4000f;
-            _camera.CurvePosition.AddPoint(new Vector3(0, 75, 175), (float)(time));
+            _camera.CurvePosition.AddPoint(new Vector3(0, 75, 175), time);
             time += 6000f;
-            _camera.CurvePosition.AddPoint(new Vector3(0, 0, 275), (float)(time));
+            _camera.CurvePosition.AddPoint(new Vector3(0, 0, 275), time);
             time += 6000f;
 
             // Tangents are worked out from the points already added, so this must run after the

@@ -238,7 +238,7 @@ namespace HeadBanger
             }
             // The controller number is used as an index into the signed-in list, which may be
             // shorter, so an out-of-range lookup is caught and treated as no gamer.
-            int i = (InputHelper.ActiveController.HasValue ? ((int)InputHelper.ActiveController.Value) : 0);
+            int i = InputHelper.ActiveController.HasValue ? (int)InputHelper.ActiveController.Value : 0;
             SignedInGamer signedInGamer = null;
             try
             {
@@ -249,18 +249,12 @@ namespace HeadBanger
             }
             if (signedInGamer == null || !signedInGamer.IsSignedInToLive)
             {
-                Guide.BeginShowMessageBox((PlayerIndex)i, "Sign In", "You must sign into Xbox Live to continue", new string[1]
-				{
-					"OK"
-				}, 0, MessageBoxIcon.Error, null, null);
+                Guide.BeginShowMessageBox((PlayerIndex)i, "Sign In", "You must sign into Xbox Live to continue", new string[] { "OK" }, 0, MessageBoxIcon.Error, null, null);
                 return false;
             }
             if (!signedInGamer.Privileges.AllowPurchaseContent)
             {
-                Guide.BeginShowMessageBox((PlayerIndex)i, "Cannot Purchase Content", "The profile signed into Xbox Live is not allowed to purchase content.", new string[1]
-				{
-					"OK"
-				}, 0, MessageBoxIcon.Error, null, null);
+                Guide.BeginShowMessageBox((PlayerIndex)i, "Cannot Purchase Content", "The profile signed into Xbox Live is not allowed to purchase content.", new string[] { "OK" }, 0, MessageBoxIcon.Error, null, null);
                 return false;
             }
             Guide.ShowMarketplace(signedInGamer.PlayerIndex);

@@ -37,7 +37,7 @@ namespace HeadBanger
         {
             // The source width follows health. At 60 health, a 200-pixel texture shows 120 pixels.
             HeadBangerGame.SpriteBatch.Draw(_tex, this.Position2D,
-                new Rectangle(0, 0, (int)((float)_tex.Width * (HeadBangerGame.Player.Health / 100f)), _tex.Height), Color.White);
+                new Rectangle(0, 0, (int)(_tex.Width * (HeadBangerGame.Player.Health / 100f)), _tex.Height), Color.White);
         }
     }
 }

@@ -82,7 +82,7 @@ namespace HeadBanger
             {
                 case Animation.None:
 
-                    HeadBangerGame.SpriteBatch.Draw(_texture, Vector2.Add(new Vector2(Position.X, Position.Y), new Vector2(0, 0)), Color.White);
+                    HeadBangerGame.SpriteBatch.Draw(_texture, new Vector2(Position.X, Position.Y), Color.White);
                     break;
                 case Animation.Pulse:
                     // Drawn about its centre, shrinking from 1x toward 0.9x while the pulse lasts,

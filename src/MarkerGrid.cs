@@ -95,7 +95,7 @@ namespace HeadBanger
             {
                 for (int x = 0; x < _markers.Count; ++x)
                 {
-                    Marker marker = _markers[x] as Marker;
+                    Marker marker = _markers[x];
                     // Markers are dropped once fully past the left edge; marking first and removing
                     // after the loop keeps the index walk valid.
                     if (marker.Position.X < -64)

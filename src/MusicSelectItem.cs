@@ -53,12 +53,12 @@ namespace HeadBanger
                 else
                 {
                     // keep moving
-                    float distance = (float)_direction * 1.00f * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
-                    Position2D.X += (float)_direction * 1.00f * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
+                    float distance = _direction * 1.00f * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
+                    Position2D.X += distance;
                     // Rotation grows with distance covered; with the factor set to 360 over the
                     // full travel, one trip turns the item exactly one full spin, e.g. 400 px
                     // travel gives 0.9 degrees per pixel.
-                    _rotation += (float)(_rotationFactor * _direction * Math.Abs(distance));
+                    _rotation += _rotationFactor * _direction * Math.Abs(distance);
                 }
             }
         }

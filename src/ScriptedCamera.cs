@@ -28,8 +28,8 @@ namespace HeadBanger
         /// </summary>
         public void Update()
         {
-            this.ViewPosition = _cameraCurvePosition.GetPointOnCurve((float)(0));
-            this.LookAt = _cameraCurveLookAt.GetPointOnCurve((float)(0));
+            this.ViewPosition = _cameraCurvePosition.GetPointOnCurve(0);
+            this.LookAt = _cameraCurveLookAt.GetPointOnCurve(0);
         }
 
         /// <summary>
@@ -40,8 +40,8 @@ namespace HeadBanger
         {
             // The time builds up in real milliseconds, in the same units as the curve keys.
             _time += gameTime.ElapsedGameTime.TotalMilliseconds;
-            this.ViewPosition = _cameraCurvePosition.GetPointOnCurve((float)(_time));
-            this.LookAt = _cameraCurveLookAt.GetPointOnCurve((float)(_time));
+            this.ViewPosition = _cameraCurvePosition.GetPointOnCurve((float)_time);
+            this.LookAt = _cameraCurveLookAt.GetPointOnCurve((float)_time);
         }
 
         /// <summary>
