@@ -34,7 +34,7 @@ namespace HeadBanger
         {
             base.LoadContent();
 
-            for (int i = 1; i < 6; i++)
+            for (int i = 1; i < _texs.Length; i++)
             {
                 // Image names are the enum names, e.g. "Content/Images/Accuracy/Perfect".
                 _texs[i] = HeadBangerGame.ContentManager.Load<Texture2D>("Content/Images/Accuracy/" + (AccuracyType)i);

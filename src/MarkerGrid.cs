@@ -53,7 +53,7 @@ namespace HeadBanger
             _stops[3] = new Marker(MarkerType.Y, new Vector2(ButtonLeft, Position2D.Y + (_positions[3] - ButtonOffset)),
                                    Vector2.Zero);
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < _fire.Length; i++)
                 _fire[i] =
                     HeadBangerGame.ContentManager.Load<Texture2D>("Content/Images/Fire/fire" + i.ToString());
 
@@ -120,7 +120,7 @@ namespace HeadBanger
         {
             HeadBangerGame.SpriteBatch.Draw(_grid, Position2D, Color.White);
 
-            for (int i = 0; i < 4; ++i)
+            for (int i = 0; i < _stops.Length; ++i)
                 _stops[i].Draw(gameTime);
 
             if (_buttonLights[0])

@@ -63,7 +63,7 @@ namespace HeadBanger
 
             if (InputHelper.CurrentState.Up)
             {
-                if (_selection > 0)
+                if (_selection > MenuItem.Rumble)
                 {
                     AudioHelper.PlayCue(SoundEffect.MenuUpDown);
                     _arrowPosition = new Vector2(_arrowPosition.X, _arrowPosition.Y - HeadBangerGame.FontHeight);
@@ -120,7 +120,7 @@ namespace HeadBanger
             
             FontHelper.YPosition = MenuY;
 
-            FontHelper.DrawLine("Rumble: " + ToOnOff(HeadBangerGame.Settings.Rumble), MenuX, 1.0f, _selection == 0 ? Color.Red : Color.White);
+            FontHelper.DrawLine("Rumble: " + ToOnOff(HeadBangerGame.Settings.Rumble), MenuX, 1.0f, _selection == MenuItem.Rumble ? Color.Red : Color.White);
             FontHelper.DrawLine("Guitar Mode: " + ToOnOff(HeadBangerGame.Settings.GuitarMode), MenuX, 1.0f, _selection == MenuItem.GuitarMode ? Color.Red : Color.White);
             FontHelper.DrawLine("Back", MenuX, 1.0f, _selection == MenuItem.Exit ? Color.Red : Color.White);
             

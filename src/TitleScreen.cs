@@ -103,10 +103,8 @@ namespace HeadBanger
                     {
                         try
                         {
-                         
-                                HeadBangerGame.CheckedStorage = true;
-                                Guide.BeginShowStorageDeviceSelector(InputHelper.ActiveController.Value, GetDevice, null);
-
+                            HeadBangerGame.CheckedStorage = true;
+                            Guide.BeginShowStorageDeviceSelector(InputHelper.ActiveController.Value, GetDevice, null);
                         }
                         catch (GuideAlreadyVisibleException) { }
                     }
@@ -118,7 +116,7 @@ namespace HeadBanger
             {
                 if (InputHelper.CurrentState.Up)
                 {
-                    if (_selection > 0)
+                    if (_selection > MenuItem.Start)
                     {
                         AudioHelper.PlayCue(SoundEffect.MenuUpDown);
                         _arrowPosition = new Vector2(_arrowPosition.X, _arrowPosition.Y - HeadBangerGame.FontHeight);
@@ -205,7 +203,7 @@ namespace HeadBanger
             else
             {
                 FontHelper.YPosition = MenuY;
-                FontHelper.DrawLine("Start", MenuX, 1.0f, _selection == 0 ? Color.Red : Color.White);
+                FontHelper.DrawLine("Start", MenuX, 1.0f, _selection == MenuItem.Start ? Color.Red : Color.White);
                 FontHelper.DrawLine("Options", MenuX, 1.0f, _selection == MenuItem.Options ? Color.Red : Color.White);
                 FontHelper.DrawLine("Credits", MenuX, 1.0f, _selection == MenuItem.Credits ? Color.Red : Color.White);
                 FontHelper.DrawLine("Return to Arcade", MenuX, 1.0f, _selection == MenuItem.Exit ? Color.Red : Color.White);
